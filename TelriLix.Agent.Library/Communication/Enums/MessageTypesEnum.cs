@@ -1,0 +1,7 @@
+namespace TelriLix.Agent.Library.Communication.Enums
+{
+	public enum MessageTypesEnum
+	{
+		UnProtect
+	}
+}
