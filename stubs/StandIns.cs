@@ -1,7 +1,5 @@
 // Stand-ins for two other programs that can't be had here, so that the module can be tried and tested:
 // the agent management server (HTTP) and the agent's service (the named pipe AgentServicePipe).
-// StandIns.exe server <server address> <agent settings GUID> <password required: true|false> <uninstall password>
-// StandIns.exe service
 using System;
 using System.Collections.Generic;
 using System.IO;

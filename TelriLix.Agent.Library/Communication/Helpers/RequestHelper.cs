@@ -15,7 +15,6 @@ namespace TelriLix.Agent.Library.Communication.Helpers
 			try
 			{
 				using (var client = new WebClient { BaseAddress = Statics.ServerUrl })
-				using (cancellation.Token.Register(client.CancelAsync))
 				{
 					var settings = Singleton<JsonHelper>.Instance.DeserializeObject<AgentSettings>(await client.DownloadStringTaskAsync("agentsettings/" + guid));
 					settings.IsValid = true;
