@@ -33,8 +33,8 @@ namespace ApplicationUninstallModule.Tests
 		public void WithoutServerTheMessageShowsAndTheModuleExitsWith1()
 		{
 			var exitCode = StartModule();
-			Assert.Equal("You cannot delete the application because there is no access to the server!", CloseMessage());
 			Assert.True(WaitFor<PasswordPrompt>(form => true).Controls["PctLoading"].Visible);
+			Assert.Equal("You cannot delete the application because there is no access to the server!", CloseMessage());
 			Assert.Equal(1, exitCode.Result);
 		}
 
