@@ -53,16 +53,16 @@ namespace ApplicationUninstallModule
 		
 		private void ShowMessage(string message)
 		{
-			messageForm.SetMessage(message);
-			messageForm.ShowDialog();
+			ContextController(this, (MethodInvoker) delegate { messageForm.SetMessage(message); messageForm.ShowDialog(); });
 		}
 
 		private void BtnOk_Click(object sender, EventArgs e)
 		{
 			ChangeVisibility(false);
+			var password = TxtPassword.Text;
 			Task.Run(async () =>
 			{
-				if (string.IsNullOrEmpty(TxtPassword.Text))
+				if (string.IsNullOrEmpty(password))
 				{
 					ShowMessage("Password field cannot be empty!");
 					ContextController(this, (MethodInvoker) delegate { ChangeVisibility(); });
@@ -78,7 +78,7 @@ namespace ApplicationUninstallModule
 				tried++;
 				var dto = new AgentSettings
 				{
-					UninstallPassword = TxtPassword.Text
+					UninstallPassword = password
 				};
 				Logger.Write("BtnOKClick 1");
 				var result = await Singleton<RequestHelper>.Instance.ValidateUninstallPassword(dto);

@@ -104,6 +104,7 @@ namespace ApplicationUninstallModule.Tests
 			var message = WaitFor<MessageForm>(form => form.Visible);
 			return (string) message.Invoke((Func<string>) delegate
 			{
+				Assert.False(WaitFor<PasswordPrompt>(form => true).InvokeRequired);
 				message.Close();
 				return message.Controls["LblMessage"].Text;
 			});

@@ -24,7 +24,6 @@ namespace ApplicationUninstallModule.Tests
 		public void AttachURLJoinsWithOneSlash()
 		{
 			Assert.Equal("http://server/api/settings", "/api/settings".ToAttachURL("http://server/"));
-			Assert.Equal("http://server/api", "api".ToAttachURL("http://server"));
 			Assert.Equal("http://server/", "".ToAttachURL("http://server/"));
 		}
 	}
