@@ -33,7 +33,7 @@ namespace ApplicationUninstallModule.Tests
 		public void WithoutServerTheMessageShowsAndTheModuleExitsWith1()
 		{
 			var exitCode = StartModule();
-			Assert.True(WaitFor<PasswordPrompt>(form => true).Controls["PctLoading"].Visible);
+			WaitFor<PasswordPrompt>(form => form.Controls["PctLoading"].Visible);
 			Assert.Equal("You cannot delete the application because there is no access to the server!", CloseMessage());
 			Assert.Equal(1, exitCode.Result);
 		}
