@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -53,7 +52,7 @@ namespace ApplicationUninstallModule
 		
 		private void ShowMessage(string message)
 		{
-			ContextController(this, (MethodInvoker) delegate { messageForm.SetMessage(message); messageForm.ShowDialog(); });
+			ContextController(this, delegate { messageForm.SetMessage(message); messageForm.ShowDialog(); });
 		}
 
 		private void BtnOk_Click(object sender, EventArgs e)
@@ -65,13 +64,13 @@ namespace ApplicationUninstallModule
 				if (string.IsNullOrEmpty(password))
 				{
 					ShowMessage("Password field cannot be empty!");
-					ContextController(this, (MethodInvoker) delegate { ChangeVisibility(); });
+					ContextController(this, delegate { ChangeVisibility(); });
 					return;
 				}
 
 				if (tried >= maxTry)
 				{
-					ContextController(this, (MethodInvoker) delegate { Close(); });
+					ContextController(this, delegate { Close(); });
 					return;
 				}
 
@@ -86,28 +85,25 @@ namespace ApplicationUninstallModule
 				if (!result.Item1)
 				{
 					ShowMessage("Wrong password entered!");
-					ContextController(this,  (MethodInvoker) (() =>
+					ContextController(this, () =>
 					{
 						 ChangeVisibility(true); 
-					}));
+					});
 					return;
 				}
 				DialogResult = DialogResult.Yes;
 				DisableServiceProtection();
-				ContextController(this, (MethodInvoker) delegate { Close(); });
+				ContextController(this, delegate { Close(); });
 			});
 		}
 		
-      private void ContextController(System.Windows.Forms.Control c, System.Windows.Forms.MethodInvoker action)
+      private void ContextController(Control c, MethodInvoker action)
       {
         try
         {
           if (c == null || !c.IsHandleCreated)
             return;
-          c.Invoke((Delegate) (MethodInvoker) (() =>
-          {
-            action.Invoke();
-          }));
+          c.Invoke(action);
         }
         catch
         {
@@ -167,15 +163,15 @@ namespace ApplicationUninstallModule
 						{
 							DisableServiceProtection();
 							DialogResult = DialogResult.Yes;
-							ContextController(this, (MethodInvoker) delegate { Close(); });
+							ContextController(this, delegate { Close(); });
 							return;
 						}
-						ContextController(this, (MethodInvoker) delegate { ChangeVisibility(); });
+						ContextController(this, delegate { ChangeVisibility(); });
 						return;
 					}
 
 					ShowMessage("You cannot delete the application because there is no access to the server!");
-					ContextController(this, (MethodInvoker) delegate { Close(); });
+					ContextController(this, delegate { Close(); });
 				});
 		}
 
