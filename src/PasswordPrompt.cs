@@ -24,7 +24,7 @@ namespace ApplicationUninstallModule
 		
 		private readonly MessageForm messageForm;
 		
-		private Label label2;
+		private Label LblTitle;
 		private TextBox TxtPassword;
 		private Label LblPassword;
 		private Button BtnOk;
@@ -186,25 +186,25 @@ namespace ApplicationUninstallModule
 
 		private void InitializeComponent()
 		{
-			label2 = new Label();
+			LblTitle = new Label();
 			TxtPassword = new TextBox();
 			LblPassword = new Label();
 			BtnOk = new Button();
 			PctLoading = new PictureBox();
 			((ISupportInitialize) PctLoading).BeginInit();
 			SuspendLayout();
-			// label2
-			label2.BackColor = Color.SteelBlue;
-			label2.Dock = DockStyle.Top;
-			label2.Font = new Font("Verdana", 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
-			label2.ForeColor = Color.White;
-			label2.Location = new Point(0, 0);
-			label2.Margin = new Padding(4, 0, 4, 0);
-			label2.Name = "label2";
-			label2.Size = new Size(384, 39);
-			label2.TabIndex = 9;
-			label2.Text = "Enter Password To Uninstall Application";
-			label2.TextAlign = ContentAlignment.MiddleCenter;
+			// LblTitle
+			LblTitle.BackColor = Color.SteelBlue;
+			LblTitle.Dock = DockStyle.Top;
+			LblTitle.Font = new Font("Verdana", 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
+			LblTitle.ForeColor = Color.White;
+			LblTitle.Location = new Point(0, 0);
+			LblTitle.Margin = new Padding(4, 0, 4, 0);
+			LblTitle.Name = "LblTitle";
+			LblTitle.Size = new Size(384, 39);
+			LblTitle.TabIndex = 9;
+			LblTitle.Text = "Enter Password To Uninstall Application";
+			LblTitle.TextAlign = ContentAlignment.MiddleCenter;
 			// TxtPassword
 			TxtPassword.Anchor = AnchorStyles.None;
 			TxtPassword.Location = new Point(103, 68);
@@ -246,7 +246,7 @@ namespace ApplicationUninstallModule
 			AutoScaleMode = AutoScaleMode.None;
 			ClientSize = new Size(384, 181);
 			Controls.Add(PctLoading);
-			Controls.Add(label2);
+			Controls.Add(LblTitle);
 			Controls.Add(BtnOk);
 			Controls.Add(LblPassword);
 			Controls.Add(TxtPassword);
